@@ -22,7 +22,7 @@ public class CockpitCamOBRAZO : AircraftCamera {
 	private Quaternion startOrientation;
 	private float yRotation;
 	private float xRotation;
-	private Vector2 initialPosition1;
+	private Vector2[] initialPosition1 = new Vector2[2];
 	private Vector2 relPosition1 ;
 	private int fingerCount;
 	private float initScale;
@@ -70,10 +70,10 @@ public class CockpitCamOBRAZO : AircraftCamera {
 					// keeps turning the view. For example, 20 px right with LookXSpeed 10 and a
 					// 0.02 s frame adds 4 degrees of yaw.
 					if (touch1.phase == TouchPhase.Began) {
-						initialPosition1 = touch1.position;
+						initialPosition1[fingerCount - 1] = touch1.position;
 					} else if (touch1.phase == TouchPhase.Moved || touch1.phase == TouchPhase.Stationary) {
 						// Look Around //
-						relPosition1 = (touch1.position - initialPosition1);
+						relPosition1 = (touch1.position - initialPosition1[fingerCount - 1]);
 						yRotation += relPosition1.x * LookXSpeed * Time.deltaTime;
 						xRotation += relPosition1.y * LookYSpeed * Time.deltaTime;
 						// Pitch is limited to ±50 degrees; yaw has no limit.
