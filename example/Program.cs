@@ -91,6 +91,7 @@ public static class Program {
 			}
 		}
 		Engine.Quit();
+		Console.WriteLine("quit: " + State(flight, scene));
 	}
 
 	static bool Run(bool flight, GameObject scene, string[] w) {
@@ -101,7 +102,7 @@ public static class Program {
 				fingerId = i }).ToArray();
 		} else if (w[0] == "frames" && w.Length == 2) {
 			for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame();
-			Console.WriteLine(flight ? FlightState(scene) : MenuState(scene));
+			Console.WriteLine(State(flight, scene));
 		} else if (!flight) {
 			return false;
 		} else if (w[0] == "speed") {
@@ -124,6 +125,8 @@ public static class Program {
 	static Vector3 V(string[] w, int at) => new Vector3(F(w[at]), F(w[at + 1]), F(w[at + 2]));
 
 	static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag) ?? new GameObject(tag) { tag = tag };
+
+	static string State(bool flight, GameObject scene) => flight ? FlightState(scene) : MenuState(scene);
 
 	static string FlightState(GameObject aircraft) {
 		Rigidbody body = aircraft.GetComponent<Rigidbody>();

@@ -231,9 +231,9 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>What quitting does: OnDisable on every enabled behaviour.</summary>
+		/// <summary>What quitting does: OnDisable on every enabled behaviour that has started.</summary>
 		public static void Quit() {
-			foreach (MonoBehaviour b in Behaviours()) b.Call("OnDisable");
+			foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) b.Call("OnDisable");
 		}
 
 		static List<MonoBehaviour> Behaviours() => objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
