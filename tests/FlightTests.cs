@@ -16,6 +16,13 @@ public class FlightTests : Scene {
 		aircraft.SendMessage("OnCollisionEnter", new Collision { gameObject = other, relativeVelocity = speed * Vector3.up, contacts = contacts });
 	}
 
+	void Look(float x, float y, float dx, float dy) {
+		Touches((x, y, TouchPhase.Began));
+		Frames(1);
+		Touches((x + dx, y + dy, TouchPhase.Moved));
+		Frames(1);
+	}
+
 	void Ground(string message) {
 		aircraft.SendMessage(message, new Collision { gameObject = GameObject.Find("Ground") });
 	}
@@ -26,10 +33,7 @@ public class FlightTests : Scene {
 		aircraft.transform.position = new Vector3(1, 2, 3);
 		cockpit.GetComponent<Camera>().fieldOfView = 40;
 		Frames(1);
-		Touches((640, 360, TouchPhase.Began));
-		Frames(1);
-		Touches((660, 360, TouchPhase.Moved));
-		Frames(1);
+		Look(640, 360, 20, 0);
 		// 20 px right at 10 per px per second for 0.02 s is 4 degrees of yaw about the aircraft's up.
 		Same(Quaternion.AngleAxis(4, aircraft.transform.up) * aircraft.transform.rotation, cockpit.rotation);
 		Same(cockpit.rotation, Camera.main.transform.rotation);
@@ -52,10 +56,8 @@ public class FlightTests : Scene {
 	[Fact]
 	public void PitchIsHeldWithin50Degrees() {
 		Frames(1);
-		Touches((640, 100, TouchPhase.Began));
-		Frames(1);
-		Touches((640, 700, TouchPhase.Stationary));
-		Frames(5);
+		Look(640, 100, 0, 600);
+		Frames(4);
 		Same(Quaternion.AngleAxis(-50, Vector3.right), cockpit.rotation);
 	}
 
@@ -66,10 +68,7 @@ public class FlightTests : Scene {
 	public void TouchControlZonesPassThrough(float x, float y, bool touchControls, bool turns) {
 		PreviewLabs.PlayerPrefs.SetBool("Controls", touchControls);
 		Frames(1);
-		Touches((x, y, TouchPhase.Began));
-		Frames(1);
-		Touches((x + 20, y, TouchPhase.Moved));
-		Frames(1);
+		Look(x, y, 20, 0);
 		Assert.Equal(turns, cockpit.rotation.w < 0.9999f);
 	}
 
@@ -81,10 +80,7 @@ public class FlightTests : Scene {
 		Frames(1);
 		GameUIManager.pausedMode = paused;
 		cockpit.GetComponent<CockpitCamOBRAZO>().CameraActive = active;
-		Touches((640, 360, TouchPhase.Began));
-		Frames(1);
-		Touches((660, 360, TouchPhase.Moved));
-		Frames(1);
+		Look(640, 360, 20, 0);
 		Same(Quaternion.identity, cockpit.rotation);
 		Assert.Equal(Vector3.zero, Camera.main.transform.position);
 	}
@@ -92,10 +88,7 @@ public class FlightTests : Scene {
 	[Fact]
 	public void AThirdFingerResetsTheView() {
 		Frames(1);
-		Touches((640, 360, TouchPhase.Began));
-		Frames(1);
-		Touches((700, 360, TouchPhase.Moved));
-		Frames(1);
+		Look(640, 360, 60, 0);
 		Touches((700, 360, TouchPhase.Stationary), (600, 300, TouchPhase.Began), (500, 300, TouchPhase.Began));
 		Frames(1);
 		Same(Quaternion.identity, cockpit.rotation);
