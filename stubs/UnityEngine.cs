@@ -27,9 +27,6 @@ namespace UnityEngine {
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public float magnitude => (float)Math.Sqrt(Dot(this, this));
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-		public static Vector3 operator -(Vector3 a, Vector3 b) => a + -b;
-		public static Vector3 operator -(Vector3 a) => -1f * a;
 		public static Vector3 operator *(float f, Vector3 a) => new Vector3(f * a.x, f * a.y, f * a.z);
 		public static Vector3 operator *(Vector3 a, float f) => f * a;
 		public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
@@ -125,7 +122,6 @@ namespace UnityEngine {
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-		public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
 		internal bool Call(string methodName, object value = null) {
 			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
