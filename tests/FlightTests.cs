@@ -5,10 +5,14 @@ using Xunit;
 /// The flight scene's jobs, J1–J7, and the rules they rest on.
 /// </summary>
 public class FlightTests : Scene {
-	readonly GameObject aircraft = Program.BuildFlight();
+	readonly GameObject aircraft;
 	Transform cockpit => GameObject.Find("Cockpit Camera").transform;
 	Rigidbody body => aircraft.GetComponent<Rigidbody>();
 	CollisionSystem collisions => aircraft.GetComponent<CollisionSystem>();
+
+	public FlightTests() {
+		aircraft = Program.BuildFlight();
+	}
 
 	void Hit(string tag, float speed, params Vector3[] points) {
 		ContactPoint[] contacts = System.Array.ConvertAll(points, p => new ContactPoint { point = p, normal = Vector3.up });
@@ -159,6 +163,9 @@ public class FlightTests : Scene {
 		Hit("Wall", 2, Vector3.zero);
 		Hit("Wall", 5, Vector3.zero);
 		Assert.Equal((0f, 0f), (CollisionSystem.softHits, CollisionSystem.medHits));
+		// A crashed game is on hold: the ground audio does not start.
+		Ground("OnCollisionStay");
+		Assert.False(collisions.groundAudio.isPlaying);
 	}
 
 	[Fact]
