@@ -12,8 +12,8 @@ public class UIToolkit : MonoBehaviour {
 	void Update() {
 		foreach (UIAnimation animation in animations.ToList()) animation.step(Time.deltaTime);
 		foreach (Touch touch in Input.touches) {
+			float x = touch.position.x, y = Screen.height - touch.position.y;
 			foreach (UISprite sprite in sprites.Where(s => !s.disabled).ToList()) {
-				float x = touch.position.x, y = Screen.height - touch.position.y;
 				UIEdgeOffsets o = sprite.highlightedTouchOffsets;
 				bool inside = x >= sprite.left - o.left && x <= sprite.left + sprite.width + o.right && y >= sprite.top - o.top && y <= sprite.top + sprite.height + o.bottom;
 				sprite.touched(touch, inside, (x - sprite.left) / sprite.width);
