@@ -258,6 +258,9 @@ public class SetupMenuManager : MonoBehaviour {
 	{
 		// Creates the three state buttons again, so their images follow the flags stored since the
 		// last visit.
+		controlsButton.destroy();
+		musicButton.destroy();
+		soundButton.destroy();
 		setupStateButtons();
 		controlsButton.disabled = false;
 		musicButton.disabled = false;

@@ -39,6 +39,8 @@ public class UISprite {
 		toolkit.sprites.Add(this);
 	}
 
+	public void destroy() => toolkit.sprites.Remove(this);
+
 	internal virtual void touched(Touch touch, bool inside, float across) {}
 
 	public void positionFromTop(float a, float b) => place((Screen.width - width) / 2 + b * Screen.width, a * Screen.height);
