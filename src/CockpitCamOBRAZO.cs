@@ -22,8 +22,8 @@ public class CockpitCamOBRAZO : AircraftCamera {
 	private Quaternion startOrientation;
 	private float yRotation;
 	private float xRotation;
-	private Vector2[] initialPosition1 = new Vector2[2];
-	private Vector2 relPosition1 ;
+	private Vector2[] initialPositions = new Vector2[2];
+	private Vector2 relPosition ;
 	private int fingerCount;
 	private float initScale;
 	private float relScale = 1f;
@@ -50,32 +50,32 @@ public class CockpitCamOBRAZO : AircraftCamera {
 			if (GameUIManager.pausedMode) {return;}
 			fingerCount = 0;
 			// Camera Pan //
-			foreach (Touch touch1 in Input.touches) {
+			foreach (Touch touch in Input.touches) {
 				fingerCount++;
 				// Touches are numbered in the order Unity lists them. The first two can look
 				// around, and any third touch resets the view.
 				switch(fingerCount){
 				case 1: case 2:
 					// Allow to pass through touch controls area
-					if (touch1.position.x > Screen.width*0.68f && touch1.position.y < Screen.height*0.5f){
+					if (touch.position.x > Screen.width*0.68f && touch.position.y < Screen.height*0.5f){
 						// Touch controls right side
 						break;
 					}
 					// Left side on touch mode
-					if (GameUIManager.touchControls && touch1.position.x < Screen.width*0.38f && touch1.position.y < Screen.height*0.6f){
+					if (GameUIManager.touchControls && touch.position.x < Screen.width*0.38f && touch.position.y < Screen.height*0.6f){
 						// Touch controls left side
 						break;
 					}
 					// The offset is measured from where the touch began, so a finger held still
 					// keeps turning the view. For example, 20 px right with LookXSpeed 10 and a
 					// 0.02 s frame adds 4 degrees of yaw.
-					if (touch1.phase == TouchPhase.Began) {
-						initialPosition1[fingerCount - 1] = touch1.position;
-					} else if (touch1.phase == TouchPhase.Moved || touch1.phase == TouchPhase.Stationary) {
+					if (touch.phase == TouchPhase.Began) {
+						initialPositions[fingerCount - 1] = touch.position;
+					} else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary) {
 						// Look Around //
-						relPosition1 = (touch1.position - initialPosition1[fingerCount - 1]);
-						yRotation += relPosition1.x * LookXSpeed * Time.deltaTime;
-						xRotation += relPosition1.y * LookYSpeed * Time.deltaTime;
+						relPosition = (touch.position - initialPositions[fingerCount - 1]);
+						yRotation += relPosition.x * LookXSpeed * Time.deltaTime;
+						xRotation += relPosition.y * LookYSpeed * Time.deltaTime;
 						// Pitch is limited to ±50 degrees; yaw has no limit.
 						xRotation = Mathf.Clamp(xRotation,-50f,50f);
 						// Parenting system //
