@@ -2,28 +2,28 @@ using UnityEngine;
 
 public class PauseAirplane : MonoBehaviour {
 
-	private bool doOnce1;
+	private bool resumePending;
 	public AudioSource radioAudio;
 
 	private Vector3 saveVelocity = Vector3.zero;
-	private bool doOnce2 = true;
+	private bool pausePending = true;
 
 	void FixedUpdate() {
 		if (!GameUIManager.pausedMode) {
-			if (doOnce1) {
+			if (resumePending) {
 				GetComponent<Rigidbody>().velocity = saveVelocity;
 				GetComponent<Rigidbody>().useGravity = true;
-				doOnce1 = false;
-				doOnce2 = true;
+				resumePending = false;
+				pausePending = true;
 				radioAudio.Play();
 			}
 		} else {
-			if (doOnce2) {
+			if (pausePending) {
 				// Saved only on the first paused step, before zeroing.
 				saveVelocity = GetComponent<Rigidbody>().velocity;
 				GetComponent<Rigidbody>().useGravity = false;
-				doOnce1 = true;
-				doOnce2 = false;
+				resumePending = true;
+				pausePending = false;
 				radioAudio.Pause();
 			}
 			// Repeated each physics step while paused, so nothing can move the plane.
