@@ -131,7 +131,7 @@ public class CollisionSystem : MonoBehaviour {
 	/// </summary>
 	/// <param name="center">Position where the explosion is placed.</param>
 	void HardCollision(Vector3 center){
-		exploder.gameObject.transform.position = center;
+		exploder.transform.position = center;
 		exploder.GetComponent<ExploderObject>().Explode();
 		dynamics.SetActive(false);
 		model.SetActive(false);

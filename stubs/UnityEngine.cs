@@ -86,7 +86,6 @@ namespace UnityEngine {
 		public readonly Transform transform;
 		internal readonly List<Component> components = new List<Component>();
 		public bool activeSelf { get; private set; } = true;
-		public GameObject gameObject => this;
 
 		public GameObject(string name) {
 			this.name = name;
