@@ -222,16 +222,16 @@ public class SetupMenuManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Reverses the caller's array in place by reading from a copy. Writing straight into A would
-	/// overwrite entries before they are read. Empty and one-element arrays come back unchanged.
+	/// Reverses the caller's array in place by reading from a copy. Writing straight into the array
+	/// would overwrite entries before they are read. Empty and one-element arrays come back unchanged.
 	/// </summary>
-	void flipStringArray(string[] A)
+	void flipStringArray(string[] array)
 	{
-		string[] B = new string[A.Length];
-		A.CopyTo(B,0);
-		for(int i = 0; i < A.Length; i++)
+		string[] copy = new string[array.Length];
+		array.CopyTo(copy,0);
+		for(int i = 0; i < array.Length; i++)
 		{
-			A[i] = B[B.Length - 1 - i];
+			array[i] = copy[copy.Length - 1 - i];
 		}
 	}
 	
