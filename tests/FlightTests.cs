@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The flight scene's jobs, J1–J7, and the rules they rest on.
+/// The flight scene's jobs and the rules they rest on.
 /// </summary>
 public class FlightTests : Scene {
 	readonly GameObject aircraft;

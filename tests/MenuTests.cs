@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menu scene's jobs, J8–J14, and the rules they rest on, touching the buttons where the
+/// The menu scene's jobs and the rules they rest on, touching the buttons where the
 /// toolkit placed them.
 /// </summary>
 public class MenuTests : Scene {
